@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SocialPlatforms;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+
+public class GPSManager : MonoBehaviour
+{
+    public Button btnLeads;
+
+    void Start()
+    {
+        PlayGamesPlatform.Activate();
+
+        Social.localUser.Authenticate((bool success) =>
+        {
+            if (success)
+            {
+                btnLeads.interactable = true;
+
+
+                int i = PlayerPrefs.GetInt("TopScore");
+
+                Social.ReportScore(i, "YOUR_LEADERBOARD_ID", (bool succes) => { });
+            }
+            else
+            {
+                btnLeads.interactable = false;
+            }
+        });
+
+
+    }
+    public void ShowLeaders()
+    {
+        Social.ShowLeaderboardUI();
+    }
+}

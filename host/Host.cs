@@ -122,7 +122,6 @@ public static class Host
         new GameObject("PurchaseManager") { tag = "PurchManager" }.AddComponent<PurchaseManager>();
         GPSManager gpsManager = new GameObject("GPSManager").AddComponent<GPSManager>();
         gpsManager.btnLeads = Button("leaders", gpsManager.ShowLeaders);
-        gpsManager.btnLeads.interactable = false;
         Button ads = Button("ads", null);
         ads.gameObject.tag = "ADSButton";
         ads.interactable = false;

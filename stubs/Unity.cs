@@ -213,7 +213,7 @@ namespace UnityEngine
         static List<(MonoBehaviour owner, IEnumerator routine, int wake)> routines = new List<(MonoBehaviour, IEnumerator, int)>();
         static int frame;
 
-        public static bool idle => starts.Count + later.Count + routines.Count + destroys.Count == 0 && SceneManagement.SceneManager.pending < 0;
+        static bool idle => starts.Count + later.Count + routines.Count + destroys.Count == 0 && SceneManagement.SceneManager.pending < 0;
 
         //Новый запуск: прежних объектов нет
         public static void Reset()
@@ -239,7 +239,7 @@ namespace UnityEngine
             while (!idle && frame < end);
         }
 
-        public static void Frame()
+        static void Frame()
         {
             foreach (MonoBehaviour behaviour in Take(starts))
             {

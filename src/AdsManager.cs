@@ -44,6 +44,11 @@ public class AdsManager : MonoBehaviour
         {
             interAd.LoadAd(adRequest);
         }
+        else
+        {
+            interAd.Show();
+        }
+        interAd.OnAdLoaded -= ShowInter;
         interAd.OnAdLoaded += ShowInter;
     }
 
@@ -55,6 +60,7 @@ public class AdsManager : MonoBehaviour
     public static void BannerAds()
     {
         bannerAd.LoadAd(adRequest);
+        bannerAd.OnAdLoaded -= ShowBanner;
         bannerAd.OnAdLoaded += ShowBanner;
     }
 

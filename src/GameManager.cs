@@ -323,7 +323,7 @@ public class GameManager : MonoBehaviour
                             {
                                 finalList.AddRange(tmpHorObj);
                                 tmpHorObj.Clear();
-                                return;
+                                break;
                             }
 
                         }
@@ -373,7 +373,7 @@ public class GameManager : MonoBehaviour
                             {
                                 finalList.AddRange(tmpVertObj);
                                 tmpVertObj.Clear();
-                                return;
+                                break;
                             }
 
                         }
@@ -423,7 +423,7 @@ public class GameManager : MonoBehaviour
                             {
                                 finalList.AddRange(tmpDiagDownRightObj);
                                 tmpDiagDownRightObj.Clear();
-                                return;
+                                break;
                             }
 
                         }
@@ -473,7 +473,7 @@ public class GameManager : MonoBehaviour
                             {
                                 finalList.AddRange(tmpDiagUpRightObj);
                                 tmpDiagUpRightObj.Clear();
-                                return;
+                                break;
                             }
 
                         }

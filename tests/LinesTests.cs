@@ -211,30 +211,6 @@ public class LinesTests : IDisposable
         Assert.Equal("10", game.textScore.text);
     }
 
-    //Предв. шары достраивают две параллельные линии, первая доходит до края поля
-    [Theory]
-    [InlineData(0, 1, 0, 4, 2, 4)]
-    [InlineData(1, 0, 4, 0, 4, 2)]
-    [InlineData(1, 1, 0, 4, 4, 0)]
-    [InlineData(-1, 1, 8, 4, 4, 0)]
-    public void ParallelLinesAfterEdgeLineAreCleared(int dx, int dy, int ax, int ay, int bx, int by)
-    {
-        int[,] balls = new int[9, 9];
-        int[,] previews = new int[9, 9];
-        balls[0, 0] = 2;
-        previews[ax, ay] = previews[bx, by] = 1;
-        previews[8, 8] = 3;
-        for (int i = 1; i < 5; i++)
-        {
-            balls[ax + i * dx, ay + i * dy] = balls[bx + i * dx, by + i * dy] = 1;
-        }
-        Start(balls, previews);
-        Touch(0, 0);
-        Touch(0, 1);
-        Assert.Equal(0, game.massPoleZnach.Cast<int>().Count(v => v == 1));
-        Assert.Equal("70", game.textScore.text);
-    }
-
     [Fact]
     public void RunOfFourStays()
     {

@@ -230,7 +230,7 @@ public class GameManager : MonoBehaviour
         ProverkaHor();
         ProverkaVert();
         ProverkaDiagonalDownRight();
-        ProverkaDiagonalDiagUpRigh();
+        ProverkaDiagonalUpRight();
         DestroiLine(destrInNextstep);
     }
 
@@ -449,7 +449,7 @@ public class GameManager : MonoBehaviour
 
     //Проверка по диагонали вверх вправо на повтор цветов
     //[8,0],[7,1],[6,2],[5,3],[4,4],[3,5],[2,6],[1,7],[0,8],
-    private void ProverkaDiagonalDiagUpRigh()
+    private void ProverkaDiagonalUpRight()
     {
         for (int x = massPoleZnach.GetLength(0) - 1; x >= 4; x--)
         {

@@ -19,9 +19,7 @@ public class GPSManager : MonoBehaviour
                 btnLeads.interactable = true;
 
 
-                int i = PlayerPrefs.GetInt("TopScore");
-
-                Social.ReportScore(i, "YOUR_LEADERBOARD_ID", (bool succes) => { });
+                Social.ReportScore(PlayerPrefs.GetInt("TopScore"), "YOUR_LEADERBOARD_ID", (bool succes) => { });
             }
             else
             {
